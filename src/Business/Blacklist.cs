@@ -1,5 +1,3 @@
-using AftermathClient.Data;
-
 namespace AftermathClient.Business
 {
     public class Blacklist

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Net;
-using AftermathClient.APIService;
 
 
 namespace AftermathClient.Business

@@ -14,7 +14,7 @@ using AftermathClient.Views;
 using Microsoft.VisualBasic;
 using Microsoft.Win32;
 using RestSharp;
-using RestSharp.Contrib;
+using System.Web;
 using Aftermath.Controls;
 
 namespace AftermathClient.HelperClasses

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 
 namespace AftermathClient.Views
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using AftermathClient.Views;
 using System.Windows.Controls;
 
