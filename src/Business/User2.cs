@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using AftermathClient.HelperClasses;
 using AftermathClient.Properties;
+using Newtonsoft.Json;
 
 namespace AftermathClient.Business {
     /// <summary>
@@ -69,6 +70,8 @@ namespace AftermathClient.Business {
             }
         }
 
+        // a picture of the client's own, never sent to the service
+        [JsonIgnore]
         public Image ChildImage {
             get {
                 // Both checks are case-sensitive, and an unknown gender gives null.
@@ -76,7 +79,7 @@ namespace AftermathClient.Business {
                     return Resources.headshot_boy;
                 }
                 if (Gender == "F") {
-                    return Resources.headshot_boy;
+                    return Resources.headshot_girl;
                 }
                 return null;
             }
