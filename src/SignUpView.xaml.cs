@@ -20,6 +20,11 @@ namespace AftermathClient
         {
            var registration = new Views.AftermathConsoleLarge(_aftermathConsole, true);
            registration.ShowDialog();
+
+           if (registration.DialogResult == true)
+           {
+               _aftermathConsole.ApplyAndExit();
+           }
         }
 
         private void btnLoginWithExisting_Click(object sender, RoutedEventArgs e)
