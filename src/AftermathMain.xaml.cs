@@ -53,7 +53,7 @@ namespace AftermathClient
             GlobalVariables.SubscriberRoot = DataAccess.GetSubsciberUserData();
             if (GlobalVariables.SubscriberRoot == null)
             {
-                taskBarControl.ShowCustomBalloon(new AftermathAPIErrorPopup(), PopupAnimation.Slide, null);
+                taskBarControl.ShowCustomBalloon(new AftermathAPIErrorPopup(), PopupAnimation.Slide, 10000);
                 return;
             }
 
@@ -61,7 +61,7 @@ namespace AftermathClient
             if (user == null)
             {
                 GlobalVariables.CurrentLoggedOnUser = null;
-                taskBarControl.ShowCustomBalloon(new MachineNotRegisteredPopup("This Windows account is not registered with Aftermath. Choose Configure to link it to one of your children."), PopupAnimation.Slide, null);
+                taskBarControl.ShowCustomBalloon(new MachineNotRegisteredPopup("This Windows account is not registered with Aftermath. Choose Configure to link it to one of your children."), PopupAnimation.Slide, 30000);
                 return;
             }
 

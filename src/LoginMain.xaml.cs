@@ -99,7 +99,7 @@ namespace AftermathClient
         {
             try
             {
-                Process.Start(GlobalVariables.API_PASSWORD_PAGE);
+                Process.Start(new ProcessStartInfo(GlobalVariables.API_PASSWORD_PAGE) { UseShellExecute = true });
             }
             catch (Exception ex)
             {

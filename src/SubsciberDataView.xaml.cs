@@ -215,7 +215,7 @@ namespace AftermathClient {
 
         private void btnHelp_Click(object sender, RoutedEventArgs e) {
             // Opens help docs
-            Process.Start("http://" + GlobalVariables.API_DOMAIN + "/help");
+            Process.Start(new ProcessStartInfo("http://" + GlobalVariables.API_DOMAIN + "/help") { UseShellExecute = true });
         }
     }
 }
