@@ -121,10 +121,15 @@ namespace AftermathClient.Tests
             ErrorLogging.LogError(new InvalidOperationException("posted error"), "Test post");
             Assert.Contains(_service.Server.Errors, e => (string)e["Message"] == "posted error" && (string)e["CustomMessage"] == "Test post");
 
+            File.Delete(FileLogger.LogFilename);
             GlobalVariables.API_ADDRESS = "http://127.0.0.1:" + ServiceFixture.FreePort() + "/api";
             ErrorLogging.LogError(new InvalidOperationException("service down error"), "Test file");
             Assert.Contains("service down error", File.ReadAllText(FileLogger.LogFilename));
             Assert.DoesNotContain(_service.Server.Errors, e => (string)e["Message"] == "service down error");
+
+            // with no exception there is nothing to post, but the file still tells of it
+            ErrorLogging.LogError(null, "Test null");
+            Assert.Contains("Ex is Null", File.ReadAllText(FileLogger.LogFilename));
         }
     }
 }
