@@ -121,7 +121,10 @@ namespace AftermathClient.Tests
             ErrorLogging.LogError(new InvalidOperationException("posted error"), "Test post");
             Assert.Contains(_service.Server.Errors, e => (string)e["Message"] == "posted error" && (string)e["CustomMessage"] == "Test post");
 
-            File.Delete(FileLogger.LogFilename);
+            if (File.Exists(FileLogger.LogFilename))
+            {
+                File.Delete(FileLogger.LogFilename);
+            }
             GlobalVariables.API_ADDRESS = "http://127.0.0.1:" + ServiceFixture.FreePort() + "/api";
             ErrorLogging.LogError(new InvalidOperationException("service down error"), "Test file");
             Assert.Contains("service down error", File.ReadAllText(FileLogger.LogFilename));
