@@ -18,7 +18,7 @@ namespace AftermathClient
         public AftermathMain()
         {
             InitializeComponent();
-            taskBarControl.ForceCreate();
+            taskBarControl.ForceCreate(false);
 
             // the redirect driver calls the Redirector for every web request
             _dataController = new PCProxyLib.DataController();
