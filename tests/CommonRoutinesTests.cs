@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using AftermathClient.Business;
 using AftermathClient.HelperClasses;
@@ -62,8 +63,7 @@ namespace AftermathClient.Tests
         [Fact]
         public void DevConfigPointsTheClientAtAnotherService()
         {
-            // the client reads this fixed Windows path; elsewhere it is a file of that name here
-            const string devConfig = @"C:\Temp\Aftermath\dev.config";
+            string devConfig = Path.Combine(AppContext.BaseDirectory, "dev.config");
             try
             {
                 File.WriteAllText(devConfig, "<AftermathConfig><host>127.0.0.1</host><apiAddress>127.0.0.1:5080</apiAddress></AftermathConfig>");

@@ -417,9 +417,9 @@ namespace AftermathClient.HelperClasses
 
         public static AftermathConfig GetDevServer()
         {
-            // The presence of this fixed file alone switches the client to dev settings through
-            // SetupServerDetails.
-            string sDevLocation = @"C:\Temp\Aftermath\dev.config";
+            // The presence of this file beside the client alone switches the client to dev
+            // settings through SetupServerDetails.
+            string sDevLocation = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dev.config");
 
             if (!(File.Exists(sDevLocation)))
             {
