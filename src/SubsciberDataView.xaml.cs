@@ -35,7 +35,7 @@ namespace AftermathClient {
         }
 
         private readonly AftermathConsoleLarge _aftermathConsole;
-        private List<User> _aftermathUserList;
+        private List<User> _aftermathUserList = new List<User>();
         private List<ActiveDirectoryUser> _activeDirectoryUserList;
         private BackgroundWorker _backgroundWorker;
 
@@ -80,8 +80,8 @@ namespace AftermathClient {
         /// </summary>
         private void RefreshUsers() {
             GlobalVariables.SubscriberRoot = DataAccess.GetSubsciberUserData();
-            // If the service returns nothing, the previous server list is kept; the first call
-            // would then have no list to loop over.
+            // If the service returns nothing, the previous server list is kept; on the first call
+            // that list is empty.
             if (GlobalVariables.SubscriberRoot != null) {
                 _aftermathUserList = new List<User>(GlobalVariables.SubscriberRoot.users);
             }
