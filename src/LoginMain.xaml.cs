@@ -82,6 +82,9 @@ namespace AftermathClient
             }
             catch (Exception ex)
             {
+                lblMessage.Text = "Unknown login error. This has been logged by Aftermath";
+                lblMessage.Visibility = Visibility.Visible;
+                ErrorLogging.LogError(ex, "Login");
                 Cursor = null;
             }
             finally
