@@ -31,6 +31,7 @@ namespace Aftermath.Controls
 
         public void DisplayControl()
         {
+            _count = 0;
             _timer.Start();
             IsLoading = true;
         }
