@@ -66,16 +66,20 @@ namespace AftermathClient.Business
 
         /// <summary>
         /// Level 1 of NetUserGetInfo fills a USER_INFO_1; its usri1_priv is 0 for guest, 1 for user
-        /// and 2 for administrator, so guests come back as null.
+        /// and 2 for administrator, so guests, and names the call cannot read, come back as null.
         /// </summary>
         public static string GetUserInfo(string username)
         {
             IntPtr structPointer;
             NetworkAPI.USER_INFO_1 userInfo = new NetworkAPI.USER_INFO_1();
-            NetworkAPI.NetUserGetInfo(null, username, 1, out structPointer);
+            if (NetworkAPI.NetUserGetInfo(null, username, 1, out structPointer) != 0)
+            {
+                return null;
+            }
             userInfo = (NetworkAPI.USER_INFO_1)Marshal.PtrToStructure(
                 structPointer, typeof(NetworkAPI.USER_INFO_1));
             int level = userInfo.usri1_priv;
+            NetworkAPI.NetApiBufferFree(structPointer);
 
             if (level == 1 || level == 2)
             {
