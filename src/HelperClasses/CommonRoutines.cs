@@ -839,8 +839,8 @@ namespace AftermathClient.HelperClasses
         public static string GetProcessOwner(int processId)
         {
             string query = "Select * From Win32_Process Where ProcessID = " + processId;
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
-            ManagementObjectCollection processList = searcher.Get();
+            using ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
+            using ManagementObjectCollection processList = searcher.Get();
 
             foreach (ManagementObject obj in processList)
             {
@@ -848,6 +848,7 @@ namespace AftermathClient.HelperClasses
                 // success. Only the user name is returned.
                 string[] argList = new string[] { string.Empty, string.Empty };
                 int returnVal = Convert.ToInt32(obj.InvokeMethod("GetOwner", argList));
+                obj.Dispose();
                 if (returnVal == 0)
                 {
                     // return the user name
