@@ -47,9 +47,9 @@ namespace AftermathClient
             }
             catch (Exception ex)
             {
+                CommonRoutines.DisplayHandledError(ref errorPanel, ex);
                 if (ex.GetType() != typeof(UnauthorizedAccessException))
                 {
-                    CommonRoutines.DisplayHandledError(ref errorPanel, ex);
                     ErrorLogging.LogError(ex, "Add New Windows Standard Account");
                 }
             }
