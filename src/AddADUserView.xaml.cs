@@ -29,13 +29,13 @@ namespace AftermathClient
             {
                 if (ValidateForm())
                 {
-                    var machineEntry = new DirectoryEntry("WinNT://" + Environment.MachineName + ",computer");
-                    var newUserEntry = machineEntry.Children.Add(txtFirstName.Text, "user");
+                    using var machineEntry = new DirectoryEntry("WinNT://" + Environment.MachineName + ",computer");
+                    using var newUserEntry = machineEntry.Children.Add(txtFirstName.Text, "user");
                     newUserEntry.Invoke("SetPassword", new object[] { txtPassword.Password });
                     newUserEntry.Invoke("Put", new object[] { "Description", txtFirstName.Text + " created from Aftermath" });
                     newUserEntry.CommitChanges();
 
-                    DirectoryEntry localGroup = machineEntry.Children.Find("Users", "group");
+                    using DirectoryEntry localGroup = machineEntry.Children.Find("Users", "group");
                     if (localGroup != null)
                     {
                         localGroup.Invoke("Add", new object[] { newUserEntry.Path.ToString() });
