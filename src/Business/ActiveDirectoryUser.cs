@@ -250,11 +250,13 @@ namespace AftermathClient.Business
 
             // Query the relationship
             SelectQuery groupUsers = new SelectQuery(@"Win32_GroupUser", groupQuery.ToString());
-            ManagementObjectSearcher group = new ManagementObjectSearcher(groupUsers);
+            using ManagementObjectSearcher group = new ManagementObjectSearcher(groupUsers);
+            using ManagementObjectCollection groupUserList = group.Get();
 
-            foreach (ManagementObject groupUser in group.Get())
+            foreach (ManagementObject groupUser in groupUserList)
             {
                 ManagementPath userPath = new ManagementPath(groupUser["PartComponent"].ToString());
+                groupUser.Dispose();
                 if (userPath.ClassName == @"Win32_UserAccount")
                 {
                     // Get just the username from the path like Win32_UserAccount.Domain="MyDomain",Name="UserName"
@@ -287,11 +289,13 @@ namespace AftermathClient.Business
             groupQuery.Append('\"');
             // Query the relationship
             SelectQuery groupUsers = new SelectQuery(@"Win32_GroupUser", groupQuery.ToString());
-            ManagementObjectSearcher group = new ManagementObjectSearcher(groupUsers);
+            using ManagementObjectSearcher group = new ManagementObjectSearcher(groupUsers);
+            using ManagementObjectCollection groupUserList = group.Get();
 
-            foreach (ManagementObject groupUser in group.Get())
+            foreach (ManagementObject groupUser in groupUserList)
             {
                 ManagementPath userPath = new ManagementPath(groupUser["PartComponent"].ToString());
+                groupUser.Dispose();
                 if (userPath.ClassName == @"Win32_UserAccount")
                 {
                     // Get just the username from the path like Win32_UserAccount.Domain="MyDomain",Name="UserName"
@@ -320,13 +324,15 @@ namespace AftermathClient.Business
             List<ActiveDirectoryUser> list = new List<ActiveDirectoryUser>();
             // Only accounts whose Status is OK are returned, and all of them start unchecked.
             SelectQuery query = new SelectQuery(@"Win32_UserAccount", "Status='OK'");
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
+            using ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
+            using ManagementObjectCollection accountList = searcher.Get();
 
-            foreach (ManagementObject envVar in searcher.Get())
+            foreach (ManagementObject envVar in accountList)
             {
                 ActiveDirectoryUser user = new ActiveDirectoryUser();
                 user.WindowsUserName = envVar["Name"].ToString();
                 user.Sid = envVar["SID"].ToString();
+                envVar.Dispose();
                 user.MachineGuid = configMachineGuid;
                 user.IsChecked = false;
                 list.Add(user);
