@@ -167,11 +167,12 @@ namespace AftermathClient.HelperClasses
             // support for windows 8 64 bit: if the default registry view has no guid,
             // check the 64bit location for the guid
 
-            if (Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Cryptography") != null)
+            using RegistryKey cryptography = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Cryptography");
+            if (cryptography != null)
             {
-                if (Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Cryptography").GetValue("MachineGuid") != null)
+                if (cryptography.GetValue("MachineGuid") != null)
                 {
-                    acctPublicKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Cryptography").GetValue("MachineGuid").ToString();
+                    acctPublicKey = cryptography.GetValue("MachineGuid").ToString();
                 }
             }
 
@@ -180,8 +181,8 @@ namespace AftermathClient.HelperClasses
                 // A 32-bit process on 64-bit Windows reads the redirected registry view, where
                 // MachineGuid can be absent, so the 64-bit view is tried. A missing key or value
                 // here throws to the caller.
-                RegistryKey local = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                RegistryKey sam = local.OpenSubKey(@"SOFTWARE\Microsoft\Cryptography");
+                using RegistryKey local = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+                using RegistryKey sam = local.OpenSubKey(@"SOFTWARE\Microsoft\Cryptography");
                 acctPublicKey = sam.GetValue("MachineGuid").ToString();
             }
 
