@@ -113,6 +113,7 @@ namespace AftermathClient
 			}
 			catch (Exception x)
 			{
+				ErrorLogging.LogError(x, "Save Blacklist");
 				CommonRoutines.DisplayUnhandledError(ref errorPanel,"Save error", "Unknown save error. This has been logged by Aftermath");
 			}
 		}

@@ -125,6 +125,7 @@ namespace AftermathClient
 			}
 			catch (Exception x)
 			{
+				ErrorLogging.LogError(x, "Link To Existing Child");
 				CommonRoutines.DisplayUnhandledError(ref errorPanel, "Save error", "Unknown save error. This has been logged by Aftermath");
 			}
 		}
@@ -202,6 +203,7 @@ namespace AftermathClient
 			}
 			catch (Exception x)
 			{
+				ErrorLogging.LogError(x, "Add New Child");
 				CommonRoutines.DisplayUnhandledError(ref errorPanel, "Save error", "Unknown save error. This has been logged by Aftermath");
 			}
 		}
