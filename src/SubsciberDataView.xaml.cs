@@ -164,6 +164,9 @@ namespace AftermathClient {
             if (CommonRoutines.IsWinVistaOrHigher() && CommonRoutines.IsUacEnabled()) {
                 //User Account Control (UAC) is on;
                 Process.Start("control.exe", "nusrmgr.cpl");
+                if (_timer != null) {
+                    _timer.Dispose();
+                }
                 _timer = new Timer();
                 _timer.Interval = 5000;
                 _timer.Elapsed += new ElapsedEventHandler(_timer_Elapsed);
