@@ -74,7 +74,7 @@ namespace AftermathClient
                     return (action);
                 }
 
-                var hostToLower = bHost.ToLower();
+                var hostToLower = bHost.ToLowerInvariant();
 
                 // leave if inside API_DOMAIN
                 if (IsApiHost(hostToLower) && bFullRequest.IndexOf("/cashout?") >= 0)
