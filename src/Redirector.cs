@@ -47,12 +47,9 @@ namespace AftermathClient
             ref int lProxyIP, ref int lProxyPort, ref String pUsername, ref String pPassword, String bDNSEntry,
             ref PCProxyLib._FilteringType pFilteringType, ref String bStringToStore)
         {
-            var a = 0;
-            a = 1;
-
             pFilteringType = PCProxyLib._FilteringType.ftParentalOnly;
 
-            return ( a );
+            return ( 1 );
         }
 
         public PCProxyLib._ActionType NewRequest(int lConnectionID, ref PCProxyLib.DataContainer pHeader, String bHeaderNoPost,
@@ -60,9 +57,7 @@ namespace AftermathClient
         {
             try
             {
-                var action = PCProxyLib._ActionType.atNothing;
-
-                action = PCProxyLib._ActionType.atSkip;
+                var action = PCProxyLib._ActionType.atSkip;
 
                 if (GlobalVariables.CurrentLoggedOnUser == null)
                 {
@@ -84,7 +79,7 @@ namespace AftermathClient
                 }
                 
                 // MUST do this switch FIRST!...
-                if (GlobalVariables.UserTime > new TimeSpan(0, 0, 0))
+                if (GlobalVariables.UserTime > TimeSpan.Zero)
                 {
                     return (action);
                 }
@@ -97,9 +92,9 @@ namespace AftermathClient
                 //Check Whitelist to see if we can let things thru...
                 if (GlobalVariables.Whitelist != null)
                 {
-                    foreach (var stw in GlobalVariables.Whitelist)
+                    foreach (var whitelistItem in GlobalVariables.Whitelist)
                     {
-                        if ((hostToLower.IndexOf(stw.host) >= 0) && (bFullRequest.IndexOf(stw.host + stw.url) >= 0))
+                        if ((hostToLower.IndexOf(whitelistItem.host) >= 0) && (bFullRequest.IndexOf(whitelistItem.host + whitelistItem.url) >= 0))
                         {
                             return (action);
                         }
