@@ -96,10 +96,10 @@ namespace AftermathClient.HelperClasses
                 int iTime;
                 // TimeAvail is whole minutes. If it does not parse, there is no server update and
                 // no timer change, yet the time-left popup below is still shown.
-                bool child_time = Int32.TryParse(child.TimeAvail, out iTime);
+                bool timeParsed = Int32.TryParse(child.TimeAvail, out iTime);
 
                 // in other cases its true now
-                if (child_time == true)
+                if (timeParsed == true)
                 {
                     if (iTime == 0) // no time
                     {
@@ -162,7 +162,7 @@ namespace AftermathClient.HelperClasses
         /// <returns>GUID as a string.Empty</returns>
         public static string GetMachineGuid()
         {
-            string acctPublicKey = string.Empty;
+            string machineGuid = string.Empty;
 
             // support for windows 8 64 bit: if the default registry view has no guid,
             // check the 64bit location for the guid
@@ -172,21 +172,21 @@ namespace AftermathClient.HelperClasses
             {
                 if (cryptography.GetValue("MachineGuid") != null)
                 {
-                    acctPublicKey = cryptography.GetValue("MachineGuid").ToString();
+                    machineGuid = cryptography.GetValue("MachineGuid").ToString();
                 }
             }
 
-            if (string.IsNullOrEmpty(acctPublicKey))
+            if (string.IsNullOrEmpty(machineGuid))
             {
                 // A 32-bit process on 64-bit Windows reads the redirected registry view, where
                 // MachineGuid can be absent, so the 64-bit view is tried. A missing key or value
                 // here throws to the caller.
                 using RegistryKey local = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-                using RegistryKey sam = local.OpenSubKey(@"SOFTWARE\Microsoft\Cryptography");
-                acctPublicKey = sam.GetValue("MachineGuid").ToString();
+                using RegistryKey cryptography64 = local.OpenSubKey(@"SOFTWARE\Microsoft\Cryptography");
+                machineGuid = cryptography64.GetValue("MachineGuid").ToString();
             }
 
-            return acctPublicKey;
+            return machineGuid;
         }
 
         /// <summary>
