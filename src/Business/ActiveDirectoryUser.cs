@@ -60,8 +60,7 @@ namespace AftermathClient.Business
         {
             var account = new NTAccount(username);
             var sid = (SecurityIdentifier)account.Translate(typeof(SecurityIdentifier));
-            string text = sid.ToString();
-            return text;
+            return sid.ToString();
         }
 
         /// <summary>
@@ -71,12 +70,11 @@ namespace AftermathClient.Business
         public static string GetUserInfo(string username)
         {
             IntPtr structPointer;
-            NetworkAPI.USER_INFO_1 userInfo = new NetworkAPI.USER_INFO_1();
             if (NetworkAPI.NetUserGetInfo(null, username, 1, out structPointer) != 0)
             {
                 return null;
             }
-            userInfo = (NetworkAPI.USER_INFO_1)Marshal.PtrToStructure(
+            NetworkAPI.USER_INFO_1 userInfo = (NetworkAPI.USER_INFO_1)Marshal.PtrToStructure(
                 structPointer, typeof(NetworkAPI.USER_INFO_1));
             int level = userInfo.usri1_priv;
             NetworkAPI.NetApiBufferFree(structPointer);
@@ -172,11 +170,11 @@ namespace AftermathClient.Business
         {
             // First looks for a cached "<name>.bmp" under Temp in local app data, then the shell
             // account picture, then the built-in icon, so the result is never null.
-            string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Temp\\" + name + ".bmp");
+            string bmpPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Temp\\" + name + ".bmp");
             try
             {
                 // Image.FromFile keeps the file open for as long as the returned image lives.
-                return System.Drawing.Image.FromFile(dir);
+                return System.Drawing.Image.FromFile(bmpPath);
             }
             catch (Exception)
             {
@@ -327,12 +325,12 @@ namespace AftermathClient.Business
             using ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
             using ManagementObjectCollection accountList = searcher.Get();
 
-            foreach (ManagementObject envVar in accountList)
+            foreach (ManagementObject account in accountList)
             {
                 ActiveDirectoryUser user = new ActiveDirectoryUser();
-                user.WindowsUserName = envVar["Name"].ToString();
-                user.Sid = envVar["SID"].ToString();
-                envVar.Dispose();
+                user.WindowsUserName = account["Name"].ToString();
+                user.Sid = account["SID"].ToString();
+                account.Dispose();
                 user.MachineGuid = configMachineGuid;
                 user.IsChecked = false;
                 list.Add(user);
@@ -363,7 +361,7 @@ namespace AftermathClient.Business
           CharSet = CharSet.Unicode, PreserveSig = false)]
         private static extern void GetUserTilePath(
           string username, // user's friendly name - NULL gets the current user
-          UInt32 whatever, // 0x80000000
+          UInt32 flags, // 0x80000000
           System.Text.StringBuilder picpath, // receives the file location of the account picture
           int maxLength // Longest possible path
         );
