@@ -95,24 +95,23 @@ namespace AftermathClient {
             AftermathCombinedList = null;
             AftermathCombinedList = new ObservableCollection<AftermathCombinedUser>();
             foreach (var adUser in _activeDirectoryUserList) {
-                var CombinedUser = new AftermathCombinedUser();
-                CombinedUser.ADUser = adUser;
+                var combinedUser = new AftermathCombinedUser();
+                combinedUser.ADUser = adUser;
                 // Every server user's machines are scanned; if one Windows SID appears under two
                 // users, the later match wins.
                 foreach (var aftUser in _aftermathUserList) {
-                    var thisUser = adUser;
-                    foreach (var mac in aftUser.machines) {
+                    foreach (var machine in aftUser.machines) {
                         // A link is a machine record whose MachineUserID equals the Windows
                         // account SID.
-                        if (mac.MachineUserID == thisUser.Sid) {
-                            CombinedUser.AlreadyRegisteredUserRestricionId = mac.id;
-                            CombinedUser.AftermathUser = aftUser;
-                            CombinedUser.IsLinked = true;
+                        if (machine.MachineUserID == adUser.Sid) {
+                            combinedUser.AlreadyRegisteredUserRestricionId = machine.id;
+                            combinedUser.AftermathUser = aftUser;
+                            combinedUser.IsLinked = true;
                             break;
                         }
                     }
                 }
-                AftermathCombinedList.Add(CombinedUser);
+                AftermathCombinedList.Add(combinedUser);
             }
         }
 
