@@ -133,8 +133,7 @@ namespace AftermathClient
 			// This check runs before IsValidDomainName so that a missing dot gets its own message.
 			if (!url.Contains("."))
 			{
-				const string errorMessage = "Domain name must contain a '.'";
-				lblError.Content = errorMessage;
+				lblError.Content = "Domain name must contain a '.'";
 				IsURLValid = false;
 				return;
 			}

@@ -34,8 +34,8 @@ namespace AftermathClient.Views
 		{
 			// Closing through the owning TaskbarIcon raises BalloonClosing, which starts the
 			// FadeOut storyboard declared in the XAML.
-			TaskbarIcon tb = (TaskbarIcon)TaskbarIcon.GetParentTaskbarIcon(this);
-			tb.CloseBalloon();
+			TaskbarIcon taskbar = TaskbarIcon.GetParentTaskbarIcon(this);
+			taskbar.CloseBalloon();
 		}
 
 	}
